@@ -1,7 +1,6 @@
 using Alpha;
 using PriveLio;
 using PriveLio.Store;
-using PriveLio.Social;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -48,9 +48,9 @@ public class ThemePopup : APPopupHandler
 				// Wallet key for a theme, for example type Classic gives "classic_theme".
 				string id = string.Format ("{0}_theme", GameSetting.ThemeInfos [i].Type.ToString ().ToLower ());
 
-				// Themes with METHOD.NONE are always usable; others need the wallet item unless
+				// Themes with METHOD.FREE are always usable; others need the wallet item unless
 				// the cheat profile is on.
-				if (GameSetting.ThemeInfos [i].Method == ThemeInfo.METHOD.NONE)
+				if (GameSetting.ThemeInfos [i].Method == ThemeInfo.METHOD.FREE)
 				{
 					item.IsEnabled = true;
 				}

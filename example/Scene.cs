@@ -65,11 +65,13 @@ public static class Scene
         PlayPage page = Page<PlayPage>("PlayPage");
 
         Inventory inventory = Add<Inventory>(page, "inventory", new Vector2(0f, 0f), new Vector2(1f, 0f));
+        ((RectTransform)inventory.transform).pivot = new Vector2(0.5f, 0f);
         ScrollRect scroll = inventory.gameObject.AddComponent<ScrollRect>();
         HorizontalLayoutGroup content = Add<HorizontalLayoutGroup>(inventory, "content", new Vector2(0f, 0f), new Vector2(0f, 1f));
         content.padding.left = content.padding.right = 10;
         content.spacing = 10f;
         scroll.content = (RectTransform)content.transform;
+        scroll.content.pivot = new Vector2(0f, 0.5f);
         // The content's first four children come before the gears: the left buffer and three unused slots.
         Set(inventory, "bufferLeft", Add<RectTransform>(content, "bufferLeft"));
         for (int i = 0; i < 3; i++)

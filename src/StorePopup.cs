@@ -281,7 +281,8 @@ public class StorePopup : APPopupHandler
 
 	private bool IsReadyReward()
 	{
-		return Context.AdManager.IsPossibleToShowVideo ();
+		// Ready again once the ten-minute cooldown from the last reward is over.
+		return Context.AdManager.IsPossibleToShowVideo () && DateTime.Now.Subtract (GameData.LastRewardTime).TotalMinutes >= 10;
 	}
 
 	private void OnChangeWeekend(bool isWeekend)

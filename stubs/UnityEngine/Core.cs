@@ -216,25 +216,32 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Pivot is always the centre; the rect follows the parent's rect, the anchors and sizeDelta.</summary>
+    /// <summary>The rect follows the parent's rect, the anchors and sizeDelta; position is the pivot's.</summary>
     public sealed class RectTransform : Transform
     {
         private float z;
 
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchoredPosition { get; set; }
         public Vector2 sizeDelta { get; set; }
 
-        private Vector2 ParentSize { get { return parent is RectTransform p ? p.rect.size : Vector2.zero; } }
-        private Vector2 AnchorOffset { get { return Vector2.Scale(ParentSize, (anchorMin + anchorMax) * 0.5f - new Vector2(0.5f, 0.5f)); } }
+        private Vector2 AnchorOffset
+        {
+            get
+            {
+                RectTransform p = parent as RectTransform;
+                return p == null ? Vector2.zero : Vector2.Scale(p.rect.size, anchorMin + Vector2.Scale(anchorMax - anchorMin, pivot) - p.pivot);
+            }
+        }
 
         public Rect rect
         {
             get
             {
-                Vector2 size = Vector2.Scale(ParentSize, anchorMax - anchorMin) + sizeDelta;
-                return new Rect(-size.x * 0.5f, -size.y * 0.5f, size.x, size.y);
+                Vector2 size = (parent is RectTransform p ? Vector2.Scale(p.rect.size, anchorMax - anchorMin) : Vector2.zero) + sizeDelta;
+                return new Rect(-size.x * pivot.x, -size.y * pivot.y, size.x, size.y);
             }
         }
 
@@ -405,7 +412,10 @@ namespace UnityEngine
             foreach ((GameObject o, int depth) in Active())
             {
                 Vector3 p = o.transform.position;
+                Rect r = ((RectTransform)o.transform).rect;
                 sb.Append(new string(' ', depth * 2)).Append(o.name).Append($" ({p.x:0},{p.y:0})");
+                if (r.width != 0f || r.height != 0f)
+                    sb.Append($" {r.width:0}x{r.height:0}");
                 foreach (Component c in o.components)
                 {
                     if (c is UI.Text text) sb.Append($" \"{text.text}\"");

@@ -182,7 +182,7 @@ public static class Scene
     /// Gives each still-empty [SerializeField] reference a new child named after the field (arrays get
     /// count of them; GameObjects start inactive), and each sprite a placeholder; new components are filled too.
     /// </summary>
-    private static T Fill<T>(T component, int count = 3) where T : Component
+    public static T Fill<T>(T component, int count = 3) where T : Component
     {
         for (Type t = component.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
         {

@@ -147,7 +147,7 @@ public class JobTests : SceneTest
 
         Click("gm", "OnClickGift");
         Assert.Contains("Ad: video gift", Log);
-        Assert.Contains("_hint", Screen);
+        Assert.Contains(" _hint (", Screen);
         Assert.DoesNotContain("_giftButton", Screen);
         Assert.Equal(1, GameData.GiftCountInToday);
     }

@@ -106,8 +106,7 @@ public class JobTests : SceneTest
     public void HelpCostsAStarAndAddsTheGearThatFits()
     {
         Start();
-        Click("PlayPage", "OnClickHelp");
-        Click("ExtraGearPopup", "OnClickDoIt");
+        Help();
 
         Assert.Equal(2, Count("_stars"));
         Assert.Equal(new[] { "classic_40", "classic_40", "classic_32", "classic_24" }, Gears());
@@ -275,11 +274,8 @@ public class JobTests : SceneTest
         Assert.Contains("bindingObjects (0,-10)", Screen);
         Click("_button", "OnPointerUp");
         Assert.Contains("bindingObjects (0,0)", Screen);
-        for (int i = 0; i < 2; i++)
-        {
-            Click("PlayPage", "OnClickHelp");
-            Click("ExtraGearPopup", "OnClickDoIt");
-        }
+        Help();
+        Help();
         Assert.Matches("_button .*disabled", Screen);
         Assert.Contains("_cover", Screen);
 

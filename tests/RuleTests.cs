@@ -12,11 +12,8 @@ public class RuleTests : SceneTest
     public void HelpIsRefusedAtOneStar()
     {
         Start();
-        for (int i = 0; i < 2; i++)
-        {
-            Click("PlayPage", "OnClickHelp");
-            Click("ExtraGearPopup", "OnClickDoIt");
-        }
+        Help();
+        Help();
         Click("PlayPage", "OnClickHelp");
 
         Assert.Null(APPopupManager.CurrentPopup);

@@ -39,6 +39,13 @@ public abstract class SceneTest
         Engine.Run(1f);
     }
 
+    /// <summary>Spends a star on an extra gear.</summary>
+    protected static void Help()
+    {
+        Click("PlayPage", "OnClickHelp");
+        Click("ExtraGearPopup", "OnClickDoIt");
+    }
+
     /// <summary>The sprites of the inventory's gears, left to right.</summary>
     protected static string[] Gears()
     {

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 
@@ -8,7 +9,7 @@ namespace Alpha
   /// </summary>
   public static class APPageManager
   {
-    private static readonly System.Collections.Generic.Dictionary<string, APPageHandler> _pages = new System.Collections.Generic.Dictionary<string, APPageHandler>();
+    private static readonly Dictionary<string, APPageHandler> _pages = new Dictionary<string, APPageHandler>();
     private static APPageHandler _current;
     private static Tween _transition;
 

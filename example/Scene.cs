@@ -44,18 +44,16 @@ public static class Scene
     public static void Command(string line)
     {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        if (words.Length == 0)
-        {
-        }
-        else if (words[0] == "escape")
+        string verb = words.ElementAtOrDefault(0);
+        if (verb == "escape")
             Engine.PressKey(KeyCode.Escape);
-        else if (words[0] == "open")
+        else if (verb == "open")
             APPopupManager.Show(words[1], null, result => Debug.Log(words[1] + " result: " + result));
-        else if (words[0] == "wait")
+        else if (verb == "wait")
             Engine.Run(float.Parse(words[1]));
-        else if (words[0] == "show")
+        else if (verb == "show")
             Console.Write(Engine.Dump());
-        else if (Engine.Click(words[0], words.ElementAtOrDefault(1) ?? "", words.ElementAtOrDefault(2)) is string error)
+        else if (verb != null && Engine.Click(verb, words.ElementAtOrDefault(1) ?? "", words.ElementAtOrDefault(2)) is string error)
             Console.WriteLine(error);
         Engine.Run(1f);
     }

@@ -14,21 +14,22 @@ public static class GameSetting
         public LampSet[] lampSets;
     }
 
-    private static Data _data;
+    private static ReadOnlyCollection<ThemeInfo> _themeInfos;
+    private static ReadOnlyCollection<LampSet> _lampSets;
 
-    private static Data Loaded
+    private static void Load()
     {
-        get
-        {
-            if (_data == null)
-                _data = JsonUtility.FromJson<Data>(Resources.Load<TextAsset>("GameSetting").text);
-            return _data;
-        }
+        if (_themeInfos != null)
+            return;
+
+        Data data = JsonUtility.FromJson<Data>(Resources.Load<TextAsset>("GameSetting").text);
+        _themeInfos = System.Array.AsReadOnly(data.themeInfos);
+        _lampSets = System.Array.AsReadOnly(data.lampSets);
     }
 
-    public static ReadOnlyCollection<ThemeInfo> ThemeInfos { get { return System.Array.AsReadOnly(Loaded.themeInfos); } }
+    public static ReadOnlyCollection<ThemeInfo> ThemeInfos { get { Load(); return _themeInfos; } }
 
-    public static ReadOnlyCollection<LampSet> LampSets { get { return System.Array.AsReadOnly(Loaded.lampSets); } }
+    public static ReadOnlyCollection<LampSet> LampSets { get { Load(); return _lampSets; } }
 
     /// <summary>
     /// The gear of that teeth count in the current theme.

@@ -228,6 +228,8 @@ public class JobTests : SceneTest
         Assert.Matches("^23:59:[0-9]{2}$", Text("_adTimer"));
         Assert.DoesNotContain("_adOffButton", Screen);
 
+        Engine.Reset();
+        Start();
         Solve(1, 1);
         Engine.Run(4f);
         Click("ClearPopup", "OnClickNext");

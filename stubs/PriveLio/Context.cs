@@ -31,7 +31,6 @@ namespace PriveLio
     public class AdManager : MonoBehaviour
     {
         private bool stopped;
-        private DateTime skipUntil;
 
         public static float GetBannerHeightInPixel() { return 100f; }
 
@@ -45,7 +44,7 @@ namespace PriveLio
 
         public bool IsPossibleToShowInterstitial(string zone, bool isEnter)
         {
-            return !stopped && Wallet.GetItemCount("adfree") == 0 && DateTime.Now >= skipUntil;
+            return !stopped && Wallet.GetItemCount("adfree") == 0 && DateTime.Now.Ticks >= long.Parse(PlayerPrefs.GetString("AdManager.skipUntil", "0"));
         }
 
         public void ShowInterstitial(string zone, bool isEnter, Action<bool> done)
@@ -58,7 +57,8 @@ namespace PriveLio
 
         public void Stop() { stopped = true; }
 
-        public void SkipInterstitial(int seconds) { skipUntil = DateTime.Now.AddSeconds(seconds); }
+        /// <summary>The end of the period is kept in PlayerPrefs, saved with the rest.</summary>
+        public void SkipInterstitial(int seconds) { PlayerPrefs.SetString("AdManager.skipUntil", DateTime.Now.AddSeconds(seconds).Ticks.ToString()); }
     }
 
     /// <summary>isFirstRun is true on the program's first start only.</summary>

@@ -476,10 +476,9 @@ public class PlayPage : APPageHandler
         switch ((ClearPopup.RESULT)param)
         {
             case ClearPopup.RESULT.NONE:
-                // Without an interstitial ready while ads are turned off, the next level loads at
-                // once; otherwise the ad plays and the level loads in its callback whatever the
-                // result.
-                if (GameData.IsTurnOffAD && !IsReadyInterstitial("clear", false))
+                // With ads turned off or no interstitial ready, the next level loads at once;
+                // otherwise the ad plays and the level loads in its callback whatever the result.
+                if (GameData.IsTurnOffAD || !IsReadyInterstitial("clear", false))
                 {
                     LoadNextLevel();
                 }

@@ -235,6 +235,15 @@ public class JobTests : SceneTest
         Click("ClearPopup", "OnClickNext");
         Assert.DoesNotContain("Ad: interstitial", Log);
         Assert.Equal("Workshop Lv.2", Text("levelText"));
+
+        // Ads stay off by the game's own day even when the ad network has an interstitial ready.
+        PlayerPrefs.SetString("AdManager.skipUntil", "0");
+        Engine.Reset();
+        Start();
+        Solve(1, 1);
+        Engine.Run(4f);
+        Click("ClearPopup", "OnClickNext");
+        Assert.DoesNotContain("Ad: interstitial", Log);
     }
 
     [Fact]

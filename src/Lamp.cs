@@ -91,11 +91,10 @@ public class Lamp : APRecycleItem
 
         int prevValue = Value;
         Value = value;
+        value = Value;
 
         int delta = Mathf.Abs(prevValue - value);
 
-        // Uses the requested value, not the clamped Value, so an out-of-range value scales beyond
-        // the limits.
         float scaleLight = stepScaleLight * value;
         float scaleGlow = stepScaleGlow * value;
 

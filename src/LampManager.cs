@@ -135,6 +135,9 @@ public class LampManager : MonoBehaviour
     private Sequence celebrateSeq;
     public void Celebrate(float delay, System.Action callback)
     {
+        // A celebration still running is stopped first, so its OnComplete cannot clear the new one.
+        if (celebrateSeq != null && celebrateSeq.IsActive())
+            celebrateSeq.Kill();
         celebrateSeq = DOTween.Sequence();
 
         celebrateSeq.InsertCallback(delay, () =>
@@ -174,6 +177,8 @@ public class LampManager : MonoBehaviour
 
     public void Celebrate2(float delay, System.Action onAfterDelay, System.Action onComplete)
     {
+        if (celebrateSeq != null && celebrateSeq.IsActive())
+            celebrateSeq.Kill();
         celebrateSeq = DOTween.Sequence();
 
         celebrateSeq.InsertCallback(delay, () =>

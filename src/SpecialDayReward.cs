@@ -33,10 +33,9 @@ public class SpecialDayReward : DayReward
         {
             _isReceived = value;
 
-            if (_isReceived)
+            // IsReceived and IsToday share one background: sprite 1 if either holds.
+            if (_isReceived || _isToday)
             {
-                // IsReceived and IsToday share one background, so whichever is set last decides
-                // the sprite; setting IsToday false after IsReceived true shows sprite 0.
                 _bg.sprite = _bgSprites[1];
             }
             else
@@ -59,7 +58,7 @@ public class SpecialDayReward : DayReward
         {
             _isToday = value;
 
-            if (_isToday)
+            if (_isToday || _isReceived)
             {
                 _bg.sprite = _bgSprites[1];
             }

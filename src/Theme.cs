@@ -179,7 +179,7 @@ public class Theme : Alpha.APRecycleItem
 		_gear40 [0].sprite = gi40.FrontSprite;
 		_gear40 [1].sprite = gi40.BackSprite;
 		_gear40 [2].sprite = gi40.ShadowSprite;
-		if (gi40.OverSpriteFix != null)
+		if (gi40.OverSprite != null)
 		{
 			_gear40 [3].gameObject.SetActive (true);
 			_gear40 [3].sprite = gi40.OverSprite;

@@ -308,6 +308,6 @@ public class JobTests : SceneTest
         Assert.Contains("_bg (0,0) [received]", Screen);
         Assert.Contains("_check", Screen);
         day.IsToday = false;
-        Assert.Contains("_bg (0,0) [normal]", Screen);
+        Assert.Contains("_bg (0,0) [received]", Screen);
     }
 }

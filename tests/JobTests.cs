@@ -228,22 +228,19 @@ public class JobTests : SceneTest
         Assert.Matches("^23:59:[0-9]{2}$", Text("_adTimer"));
         Assert.DoesNotContain("_adOffButton", Screen);
 
-        Engine.Reset();
-        Start();
-        Solve(1, 1);
-        Engine.Run(4f);
-        Click("ClearPopup", "OnClickNext");
-        Assert.DoesNotContain("Ad: interstitial", Log);
-        Assert.Equal("Workshop Lv.2", Text("levelText"));
-
-        // Ads stay off by the game's own day even when the ad network has an interstitial ready.
-        PlayerPrefs.SetString("AdManager.skipUntil", "0");
-        Engine.Reset();
-        Start();
-        Solve(1, 1);
-        Engine.Run(4f);
-        Click("ClearPopup", "OnClickNext");
-        Assert.DoesNotContain("Ad: interstitial", Log);
+        // After a restart, and again once the ad network has an interstitial ready: ads stay off
+        // by the game's own day.
+        for (int run = 0; run < 2; run++)
+        {
+            Engine.Reset();
+            Start();
+            Solve(1, 1);
+            Engine.Run(4f);
+            Click("ClearPopup", "OnClickNext");
+            Assert.DoesNotContain("Ad: interstitial", Log);
+            Assert.Equal("Workshop Lv.2", Text("levelText"));
+            PlayerPrefs.SetString("AdManager.skipUntil", "0");
+        }
     }
 
     [Fact]

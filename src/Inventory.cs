@@ -63,7 +63,7 @@ public class Inventory : MonoBehaviour, IInventoryItemListener
     {
         get
         {
-            if(this._hlg == null)
+            if(_hlg == null)
             {
                 _hlg = SR.content.GetComponent<HorizontalLayoutGroup>();
             }

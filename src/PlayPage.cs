@@ -181,7 +181,7 @@ public class PlayPage : APPageHandler
                 if ((PausePopup.RESULT)param == PausePopup.RESULT.LEAVE)
                 {
                     SendStageEndEvent(false);
-                    APPageManager.Change("LevelPage", this.Package);
+                    APPageManager.Change("LevelPage", Package);
                 }
                 else
                 {
@@ -497,7 +497,7 @@ public class PlayPage : APPageHandler
                 LoadNextLevel();
                 break;
             case ClearPopup.RESULT.LEAVE:
-                APPageManager.Change("LevelPage", (object)Package);
+                APPageManager.Change("LevelPage", Package);
                 break;
             case ClearPopup.RESULT.RETRY:
                 gm.LoadLevel(level, false);
@@ -560,7 +560,7 @@ public class PlayPage : APPageHandler
         if ((PausePopup.RESULT)param == PausePopup.RESULT.LEAVE)
         {
             SendStageEndEvent(false);
-            APPageManager.Change("LevelPage", (object)Package);
+            APPageManager.Change("LevelPage", Package);
         }
         else
         {

@@ -155,10 +155,10 @@ public class StorePopup : APPopupHandler
 
 
 	/// <summary>
-	/// Flies a tail effect from startPosition and credits hintCount coins when it lands; _blocker
+	/// Flies a tail effect from startPosition and credits coinCount coins when it lands; _blocker
 	/// stops input until the effect finishes.
 	/// </summary>
-	private void BuyCoin(Vector3 startPosition, int hintCount, string from)
+	private void BuyCoin(Vector3 startPosition, int coinCount, string from)
 	{
 		HintTail item = APPool.GetItem<HintTail> ("HintTail", _effectRoot);
 		item.RT.localScale = Vector3.one;
@@ -169,7 +169,7 @@ public class StorePopup : APPopupHandler
 		item.Shoot (_effectTarget.position, () => {
 			// Credit and save happen on arrival, so closing mid-flight depends on the effect still
 			// calling back.
-			Wallet.Gain("coin", hintCount, from);
+			Wallet.Gain("coin", coinCount, from);
 			Wallet.Save();
 
 			HighlightHint();
@@ -239,10 +239,9 @@ public class StorePopup : APPopupHandler
 		else
 		{
 			TimeSpan diff = DateTime.Now.Subtract (GameData.LastRewardTime);
-			TimeSpan t = new TimeSpan (0, 10, 0);
 			// Time left in a ten-minute cooldown; for example 3m20s since the last reward leaves
 			// 06:40.
-			TimeSpan until = t - diff;
+			TimeSpan until = new TimeSpan (0, 10, 0) - diff;
 
 			if (until.TotalSeconds > 0)
 				_rewardText.text = string.Format ("{0:D2}:{1:D2} Left", (int)Mathf.Min (99, (float)until.TotalMinutes), until.Seconds);

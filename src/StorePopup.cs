@@ -249,9 +249,9 @@ public class StorePopup : APPopupHandler
 				_rewardText.text = "Watch AD";
 		}
 
-		int dayOfWeek = (int)DateTime.Now.DayOfWeek;
-		// DayOfWeek 0 is Sunday and 6 is Saturday, the weekend-deal days.
-		_weekend.SetActive (dayOfWeek == 0 || dayOfWeek == 6);
+		DayOfWeek dayOfWeek = DateTime.Now.DayOfWeek;
+		// Sunday and Saturday are the weekend-deal days.
+		_weekend.SetActive (dayOfWeek == DayOfWeek.Sunday || dayOfWeek == DayOfWeek.Saturday);
 	}
 
 	private void HighlightHint()

@@ -46,8 +46,8 @@ public class WeekendTimer : MonoBehaviour
 	{
 		prevTime = Time.time;
 
-		int dayOfWeek = (int)DateTime.Now.DayOfWeek;
-		isWeekend = dayOfWeek == 0 || dayOfWeek == 6;
+		DayOfWeek dayOfWeek = DateTime.Now.DayOfWeek;
+		isWeekend = dayOfWeek == DayOfWeek.Sunday || dayOfWeek == DayOfWeek.Saturday;
 
 		UpdateTimer ();
 	}
@@ -65,16 +65,16 @@ public class WeekendTimer : MonoBehaviour
 	private void UpdateTimer()
 	{
 		DateTime now = DateTime.Now;
-		int dayOfWeek = (int)now.DayOfWeek;
+		DayOfWeek dayOfWeek = now.DayOfWeek;
 		// Next Monday at midnight: Sunday adds 1 day, and Wednesday (3) adds 5 before the time is
 		// truncated.
-		DateTime next = now.AddDays (dayOfWeek == 0 ? 1 : (8 - dayOfWeek));
+		DateTime next = now.AddDays (dayOfWeek == DayOfWeek.Sunday ? 1 : (8 - (int)dayOfWeek));
 
 		next = new DateTime (next.Year, next.Month, next.Day);
 
 		TimeSpan t = next.Subtract (now);
 		Timer.text = string.Format ("{0}{1:D2}:{2:D2}:{3:D2}{4}", _prefix, (int)t.TotalHours, t.Minutes, t.Seconds, _postfix);
 
-		IsWeekend = dayOfWeek == 0 || dayOfWeek == 6;
+		IsWeekend = dayOfWeek == DayOfWeek.Sunday || dayOfWeek == DayOfWeek.Saturday;
 	}
 }

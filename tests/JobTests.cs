@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One test a job of the design's list, through the scene that the example builds.</summary>
+/// <summary>One test for each thing the game offers, through the scene that the example builds.</summary>
 public class JobTests : SceneTest
 {
     [Fact]
